@@ -59,11 +59,11 @@ internal static class OwareComputerPlayer
         // 26–22 win scores 100004.
         if (game.IsOver) return own > opp ? 100000 + own - opp : own < opp ? -100000 + own - opp : 0;
         int start = player == Side.South ? 0 : 6;
-        int end = player == Side.South ? 6 : 0;
+        int oppStart = player == Side.South ? 6 : 0;
         int ownSeeds = Enumerable.Range(start, 6).Sum(i => game.Pits[i]);
-        int oppSeeds = Enumerable.Range(end, 6).Sum(i => game.Pits[i]);
+        int oppSeeds = Enumerable.Range(oppStart, 6).Sum(i => game.Pits[i]);
         int ownPits = Enumerable.Range(start, 6).Count(i => game.Pits[i] > 0);
-        int oppPits = Enumerable.Range(end, 6).Count(i => game.Pits[i] > 0);
+        int oppPits = Enumerable.Range(oppStart, 6).Count(i => game.Pits[i] > 0);
         // Captured seeds dominate. With a 10–6 score, 14 vs 18 seeds on the rows and 4 vs 5
         // occupied pits: 120 − 1.2 − 0.6 = 118.2.
         return 30.0 * (own - opp) + 0.3 * (ownSeeds - oppSeeds) + 0.6 * (ownPits - oppPits);
