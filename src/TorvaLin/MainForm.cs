@@ -14,7 +14,7 @@ internal sealed class MainForm : Form
     private readonly Label southScore = new() { Bounds = new Rectangle(10, 175, 420, 20) };
     private readonly Label status = new() { Bounds = new Rectangle(10, 200, 420, 40) };
     private readonly Button newGame = new() { Bounds = new Rectangle(10, 245, 100, 28), Text = "New game" };
-    // The pause lets the player see and hear the own sowing before North answers.
+    // The pause lets the player see and hear their sowing before North answers.
     private readonly System.Windows.Forms.Timer northTimer = new() { Interval = 700 };
     private readonly BeanDropAudio audio = new();
     private OwareGame game = new();
