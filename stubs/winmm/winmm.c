@@ -2,7 +2,8 @@
  * Stand-in for winmm.dll, the Windows sound device API, which Mono on Linux cannot load.
  * It has only the six waveOut functions that BeanDropAudio calls. There is no sound device:
  * waveOutWrite "plays" a buffer by appending its bytes to the file that WINMM_OUT names, and
- * does nothing when WINMM_OUT is unset. Every call returns 0, no error.
+ * does nothing when WINMM_OUT is unset. Every call returns 0, no error; BeanDropAudio reads no
+ * header flags, so none are set.
  */
 #include <stdio.h>
 #include <stdlib.h>
@@ -19,8 +20,6 @@ typedef struct {
     void *reserved;
 } wave_header;
 
-enum { WHDR_DONE = 1, WHDR_PREPARED = 2 };
-
 unsigned int waveOutOpen(void **handle, unsigned int device, const void *format, void *callback, void *instance, unsigned int flags)
 {
     /* Any distinct non-null pointer serves as the handle; waveOutClose frees it. */
@@ -30,7 +29,6 @@ unsigned int waveOutOpen(void **handle, unsigned int device, const void *format,
 
 unsigned int waveOutPrepareHeader(void *handle, wave_header *header, unsigned int size)
 {
-    header->flags |= WHDR_PREPARED;
     return 0;
 }
 
@@ -42,14 +40,11 @@ unsigned int waveOutWrite(void *handle, wave_header *header, unsigned int size)
         fwrite(header->data, 1, header->buffer_length, out);
         fclose(out);
     }
-    /* The whole buffer is delivered at once, so it is done as soon as it is written. */
-    header->flags |= WHDR_DONE;
     return 0;
 }
 
 unsigned int waveOutUnprepareHeader(void *handle, wave_header *header, unsigned int size)
 {
-    header->flags &= ~WHDR_PREPARED;
     return 0;
 }
 
